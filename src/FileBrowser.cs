@@ -85,7 +85,7 @@ public class C_FileBrowser : MonoBehaviour {
 	void Start () {
 		selectIntervalSpeed = maxSelectIntervalSpeed;
 		buttonHeldTimer2 = selectIntervalSpeed;
-		SetDirectoryInfo(Directory.GetCurrentDirectory()+"\\Music");
+		SetDirectoryInfo(Directory.GetCurrentDirectory()+"/Music");
 		
 		style.font = font;
 		style.fontSize = 10;

@@ -65,7 +65,7 @@ public class C_EndGameInput : MonoBehaviour
             menus.enabled = true;
             menus.SetToMainMenu();
 			AudioSystem.playSong(Directory.GetCurrentDirectory() + 
-				"\\Music\\Sample Composer - Pulse Technique.mp3");
+				"/Music/Demo Artist - Pulse Technique.mp3");
 			Core.Instance.Control.endGame = false;
 			Destroy(gameObject);
 		}

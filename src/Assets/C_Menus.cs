@@ -130,7 +130,7 @@ public class C_Menus: MonoBehaviour {
 		} else {
 			Resolution rs = new Resolution();
 			string width = Core.IO.readData("currentResWidth");
-			string height = Core.IO.readData("currentResheight");
+			string height = Core.IO.readData("currentResHeight");
 			if(width != string.Empty && height != string.Empty) {
 				rs.width = int.Parse(width);
 				rs.height = int.Parse(height);
@@ -431,7 +431,7 @@ public class C_Menus: MonoBehaviour {
 	}
 	
 	public void QuickPlay() {
-		cControl.StartSong(Directory.GetCurrentDirectory()+"\\Music\\Demo Artist - Pulse Technique.mp3");
+		cControl.StartSong(Directory.GetCurrentDirectory()+"/Music/Demo Artist - Pulse Technique.mp3");
 		cControl.musicName = "Demo Artist - Pulse Technique.mp3";
 	}
 

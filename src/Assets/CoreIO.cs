@@ -5,11 +5,11 @@ namespace Core {
 	//Class to save any preferences
 	public static class IO {
 		public static string readData(string fileName) { //name of file saved is always fileName.txt
-			string path = System.Environment.ExpandEnvironmentVariables("%USERPROFILE%\\My Documents\\"+"R-Chain");
+			string path = System.Environment.ExpandEnvironmentVariables("%USERPROFILE%/My Documents/"+"R-Chain");
 			if(!Directory.Exists(path)) {
 				Directory.CreateDirectory(path);
 			}
-			string fullPath = path+"\\"+fileName+".txt";
+			string fullPath = path+"/"+fileName+".txt";
 			if(!File.Exists(fullPath))
 				return string.Empty;
 			
@@ -19,11 +19,11 @@ namespace Core {
 			return data;
 		}
 		public static void writeData(string fileName, string data) {
-			string path = System.Environment.ExpandEnvironmentVariables("%USERPROFILE%\\My Documents\\"+"R-Chain");
+			string path = System.Environment.ExpandEnvironmentVariables("%USERPROFILE%/My Documents/"+"R-Chain");
 			if(!Directory.Exists(path)) {
 				Directory.CreateDirectory(path);
 			}
-			StreamWriter writer = new StreamWriter(path+"\\"+fileName+".txt");
+			StreamWriter writer = new StreamWriter(path+"/"+fileName+".txt");
 			writer.WriteLine(data);
 			writer.Close();
 		}
