@@ -32,7 +32,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material material;
+		public Material material = new Material();
 		// The object's position is in the camera's view, as of the last frame.
 		public bool isVisible { get; internal set; }
 	}

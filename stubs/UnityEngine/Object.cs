@@ -139,7 +139,7 @@ namespace UnityEngine
 		public Transform parent {
 			get { return parentTransform; }
 			set {
-				if (parentTransform != null) parentTransform.children.Remove(this);
+				if ((object)parentTransform != null) parentTransform.children.Remove(this);
 				parentTransform = value;
 				if (value != null) value.children.Add(this);
 			}
@@ -276,7 +276,7 @@ namespace UnityEngine
 			if (o.destroyed) return;
 			o.destroyed = true;
 			Component c = o as Component;
-			if (c != null) {
+			if ((object)c != null) {
 				if (c is MonoBehaviour && ((MonoBehaviour)c).awoken) Send((MonoBehaviour)c, "OnDestroy");
 				c.gameObject.components.Remove(c);
 				return;

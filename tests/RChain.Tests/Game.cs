@@ -21,6 +21,8 @@ public abstract class GameTest : IDisposable
 		Engine.Reset();
 		Input.SetKeys(new KeyCode[0]);
 		Core.State.Paused = false;
+		AudioSystem.volume = 1;
+		Screen.SetResolution(1280, 720, true);
 		Application.quitting = false;
 		if (!registered) Scenes.Register();
 		registered = true;
