@@ -72,7 +72,8 @@ public static class Program
 			text.Add((label.style.fontStyle == FontStyle.Bold ? " > " : "   ") + label.text.Trim());
 		foreach (GameObject g in Engine.Objects) {
 			GUIText t = g.guiText;
-			if (t != null && t.enabled && t.text != string.Empty) text.Add("   " + t.text.Replace("\n", " "));
+			if (t != null && t.enabled)
+				foreach (string line in t.text.Split('\n').Where(l => l.Trim() != string.Empty)) text.Add("   " + line);
 		}
 		int width = Math.Max(20, Console.WindowWidth - 1), height = Math.Max(6, Console.WindowHeight - text.Count - 3);
 		char[,] map = new char[height, width];

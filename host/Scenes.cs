@@ -130,9 +130,10 @@ public static class Scenes
 		spectrum.AddComponent<C_Spectrum>();
 		spectrum.AddComponent<LineRenderer>();
 
-		Text(Prefab("howToPlay"), "HOW TO PLAY: arrow keys move, Z or Space sets off an explosion when charged; " +
-			"explosions chain through enemies on the bass beat; Escape pauses", Vector3.forward).AddComponent<C_MenuScreen>();
-		Text(Prefab("credits"), "R-CHAIN: a music shooter", Vector3.forward).AddComponent<C_MenuScreen>();
+		Text(Prefab("howToPlay"), "HOW TO PLAY\nArrow keys: move\nZ or Space: set off an explosion when the bar says Ready\n" +
+			"Enemies and bullets it touches explode on the next bass beat, and chain on\nEscape: pause\n\nReturn: back",
+			Vector3.forward).AddComponent<C_MenuScreen>();
+		Text(Prefab("credits"), "R-CHAIN\na music shooter\n\nReturn: back", Vector3.forward).AddComponent<C_MenuScreen>();
 		GameObject scroller = Prefab("menuScroller");
 		scroller.AddComponent<C_MenuScroller>();
 		scroller.AddComponent<AudioSource>();

@@ -70,7 +70,7 @@ public class JobTests : GameTest
 		Press(KeyCode.Return);
 		Step();
 		Assert.StartsWith("Load Music", Labels[0]);
-		Assert.Contains("/", Labels);
+		Assert.Equal("-  " + Directory.GetLogicalDrives()[0], Labels[1]);
 		Press(KeyCode.UpArrow);
 		Assert.Equal("-  Demo Artist - Pulse Technique.mp3", Selected);
 		Press(KeyCode.Escape);
@@ -295,7 +295,7 @@ public class JobTests : GameTest
 		Assert.Equal(1300, score.getScore());
 		Assert.True(Core.Instance.Control.playerInstance.GetComponent<C_PlayerControl>().shield);
 		Assert.Equal("+30% current score", Named("bossTextWin(Clone)")[0].guiText.text);
-		Assert.NotEqual(-9f * 0, Named("camera")[0].transform.position.x);
+		Assert.NotEqual(0f, Named("camera")[0].transform.position.x);
 	}
 
 	[Fact]
