@@ -74,10 +74,8 @@ namespace UnityEngine
 			return transform.position + new Vector3((v.x - 0.5f) * 2 * half.x, (v.y - 0.5f) * 2 * half.y, v.z);
 		}
 
-		internal static bool Sees(Vector3 p) {
-			Camera cam = main;
-			if (cam == null) return false;
-			Vector3 v = cam.WorldToViewportPoint(p);
+		internal bool Sees(Vector3 p) {
+			Vector3 v = WorldToViewportPoint(p);
 			return v.z > 0.3f && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
 		}
 	}

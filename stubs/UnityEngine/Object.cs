@@ -177,9 +177,10 @@ namespace UnityEngine
 			Physics.Step();
 			Run("Update");
 			Run("LateUpdate");
+			Camera cam = Camera.main;
 			foreach (Renderer r in live.SelectMany(g => g.components.OfType<Renderer>()).ToArray()) {
 				bool wasVisible = r.isVisible;
-				r.isVisible = r.enabled && !r.destroyed && Camera.Sees(r.transform.position);
+				r.isVisible = r.enabled && !r.destroyed && cam != null && cam.Sees(r.transform.position);
 				if (wasVisible && !r.isVisible) SendAll(r.gameObject, "OnBecameInvisible", null);
 			}
 			GUI.labels.Clear();
