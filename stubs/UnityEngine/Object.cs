@@ -194,6 +194,7 @@ namespace UnityEngine
 				Flush();
 				Load(level);
 			}
+			Screen.shownFullScreen = Screen.fullScreen;
 			Input.EndFrame();
 		}
 

@@ -51,7 +51,12 @@ namespace UnityEngine
 		public static int height { get; private set; } = 720;
 		public static bool fullScreen = true;
 		public static bool showCursor = true;
-		public static Resolution currentResolution { get { return new Resolution(1920, 1080); } }
+		// The mode in force: a change of fullScreen takes effect when the frame ends.
+		internal static bool shownFullScreen = true;
+		// Full screen, the resolution set; in a window, the desktop's.
+		public static Resolution currentResolution {
+			get { return shownFullScreen ? new Resolution(width, height) : new Resolution(1920, 1080); }
+		}
 		public static Resolution[] resolutions {
 			get { return new[] { new Resolution(1024, 768), new Resolution(1280, 720), new Resolution(1600, 900), new Resolution(1920, 1080) }; }
 		}

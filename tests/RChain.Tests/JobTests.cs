@@ -115,8 +115,8 @@ public class JobTests : GameTest
 		Press(KeyCode.DownArrow);
 		Press(KeyCode.Return);
 		Step();
-		Assert.Equal(new[] { "scroll with arrow keys,", "enter to confirm", "1920x1080" }, Labels);
-		Press(KeyCode.UpArrow);
+		Assert.Equal(new[] { "scroll with arrow keys,", "enter to confirm", "1280x720" }, Labels);
+		Press(KeyCode.DownArrow);
 		Assert.Equal("1024x768", Labels[2]);
 		Press(KeyCode.Return);
 		Assert.Equal(1024, Screen.width);
@@ -129,11 +129,12 @@ public class JobTests : GameTest
 		Press(KeyCode.DownArrow);
 		Press(KeyCode.Return);
 		Assert.False(Screen.fullScreen);
-		Assert.Equal("1920", Core.IO.readData("currentResWidth"));
+		Assert.Equal("1024", Core.IO.readData("currentResWidth"));
+		Assert.Equal("768", Core.IO.readData("currentResHeight"));
 		Press(KeyCode.Return);
 		Assert.True(Screen.fullScreen);
-		Assert.Equal(1920, Screen.width);
-		Assert.Equal(1080, Screen.height);
+		Assert.Equal(1024, Screen.width);
+		Assert.Equal(768, Screen.height);
 	}
 
 	[Fact]
