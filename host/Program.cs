@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -24,6 +25,9 @@ public static class Program
 		{ ConsoleKey.Backspace, KeyCode.Backspace }, { ConsoleKey.Z, KeyCode.Z },
 	};
 
+	// Set when the program goes on after a stop (Ctrl+Z, then fg).
+	static volatile bool continued;
+
 	public static void Main() {
 		if (Environment.GetEnvironmentVariable("USERPROFILE") == null)
 			Environment.SetEnvironmentVariable("USERPROFILE", Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
@@ -31,11 +35,17 @@ public static class Program
 		Engine.Load("mainMenu");
 		Console.CursorVisible = false;
 		Console.Clear();
+		using PosixSignalRegistration cont = PosixSignalRegistration.Create(PosixSignal.SIGCONT, c => continued = true);
 		Dictionary<KeyCode, double> held = new Dictionary<KeyCode, double>();
 		Stopwatch clock = Stopwatch.StartNew();
 		double last = 0, lastDraw = -1;
 		string shown = null;
 		while (!Application.quitting) {
+			if (continued) {
+				continued = false;
+				Engine.ApplicationPause(true);
+				Engine.ApplicationPause(false);
+			}
 			double now = clock.Elapsed.TotalSeconds;
 			StringBuilder typed = new StringBuilder();
 			while (Console.KeyAvailable) {

@@ -208,6 +208,11 @@ namespace UnityEngine
 			Flush();
 		}
 
+		// Stand-in only: the player left the game (true) or came back (false); every live object's behaviours hear it.
+		public static void ApplicationPause(bool pause) {
+			foreach (GameObject g in Objects.ToArray()) SendAll(g, "OnApplicationPause", pause);
+		}
+
 		// Stand-in only: destroys every object and forgets the frame's state, for a fresh start.
 		public static void Reset() {
 			foreach (GameObject g in live.ToArray()) if (g.transform.parent == null) Destroy(g);

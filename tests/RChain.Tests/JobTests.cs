@@ -397,6 +397,26 @@ public class JobTests : GameTest
 		Assert.True(mover.transform.position.y > 1);
 	}
 
+	[Fact]
+	public void Job19_LeavingPausesTheGameButNotTheMenuSong() {
+		StartGame();
+		AudioSource song = Named("audioSystem")[0].audio;
+		Engine.ApplicationPause(true);
+		Engine.ApplicationPause(false);
+		Step();
+		Assert.True(song.isPlaying);
+		Press(KeyCode.Return);
+		Step();
+		Engine.ApplicationPause(true);
+		Engine.ApplicationPause(false);
+		float time = song.time;
+		Step(30);
+		Assert.True(Core.State.Paused);
+		Assert.Equal(time, song.time);
+		Assert.Equal(pauseMenu, Labels.Skip(1));
+		Assert.Equal("Resume Game", Selected);
+	}
+
 	// No more spawns and no stray bullets: what a test puts in play is all there is.
 	void Quiet() {
 		Core.Instance.Control.cSpawner.enabled = false;
