@@ -284,6 +284,7 @@ public class JobTests : GameTest
 		Quiet();
 		GameObject boss = Named("boss(Clone)")[0];
 		boss.transform.position = new Vector3(0, 8, 15);
+		boss.GetComponent<C_MoveGeneric>().StopMovement();
 		Step(36);
 		Assert.Equal(8, Named("bossNode(Clone)").Length);
 		Assert.Equal("1", Named("bossLife(Clone)")[0].guiText.text);
