@@ -45,6 +45,7 @@ public class C_AnalyzeMusic : MonoBehaviour {
 		if (Core.State.Paused) { return; }
 		timer+= Time.deltaTime;
 		if (timer < 0.025f) { return;}
+		float step = timer;
 		timer = 0;
 		
 		AudioSystem.FillSpectrum(ref spectrum);
@@ -77,7 +78,7 @@ public class C_AnalyzeMusic : MonoBehaviour {
 						foreach (float value in movingAverage[index]) {
 							movingAverageCorrect += value;
 						}
-						movingAverageCorrect /= movingAverageLasts;
+						movingAverageCorrect /= movingAverage[index].Count;
 						currentValue = current;
 						
 						float add = 4;
@@ -89,11 +90,11 @@ public class C_AnalyzeMusic : MonoBehaviour {
 								timer2[index] = 0;
 							} else {
 								spectrumTrigger[index] = false;
-								timer2[index] += Time.deltaTime;
+								timer2[index] += step;
 							}
 						} else {
 							spectrumTrigger[index] = false;
-							timer2[index] += Time.deltaTime;
+							timer2[index] += step;
 						}
 						
 						lastValue[index] = current;

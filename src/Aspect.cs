@@ -26,9 +26,11 @@ public class C_Aspect : MonoBehaviour {
 			camera.rect = new Rect(0f, 0f, 1f, 1f); 
 		} else if (currentAspect > aspect) {
 			verticalScale = aspect/currentAspect;
+			horizontalScale = 1f;
 			camera.rect = new Rect ((1f-verticalScale)/2f,0f,verticalScale,1f); 
 		} else {
 			horizontalScale = currentAspect/aspect;
+			verticalScale = 1f;
 			camera.rect = new Rect (0f,(1f-horizontalScale)/2f,1f,horizontalScale); 
 		}	
 	}

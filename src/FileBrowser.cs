@@ -109,9 +109,16 @@ public class C_FileBrowser : MonoBehaviour {
 	
 	private void SetDirectoryInfo(string path) {
 		currentDirectory = new DirectoryInfo(path);
-		directories = currentDirectory.GetDirectories();
-		FileInfo[] filesMp3 = currentDirectory.GetFiles("*.mp3");
-		FileInfo[] filesOgg = currentDirectory.GetFiles("*.ogg");
+		FileInfo[] filesMp3, filesOgg;
+		try {
+			directories = currentDirectory.GetDirectories();
+			filesMp3 = currentDirectory.GetFiles("*.mp3");
+			filesOgg = currentDirectory.GetFiles("*.ogg");
+		} catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
+			// A folder that is missing or can't be read lists as empty.
+			directories = new DirectoryInfo[0];
+			filesMp3 = filesOgg = new FileInfo[0];
+		}
 		totalDirSize = 0;
 		folders = 0;
 		
@@ -171,7 +178,7 @@ public class C_FileBrowser : MonoBehaviour {
 				Texture texture;
 				if (isDirectory) {
 					text += o.ToString();
-					if (index == driveList.Count) {
+					if (index == driveList.Count && currentDirectory.Parent != null) {
 						texture = backTexture;
 					} else {
 						texture = folderTexture;
@@ -268,7 +275,7 @@ public class C_FileBrowser : MonoBehaviour {
 				selectIndex = 0;
 				indexOffset = 0;
 				
-				for (int i = 0; i < driveList.Count + 1; i++) {
+				for (int i = 0; i < driveList.Count + (currentDirectory.Parent != null ? 1 : 0); i++) {
 					MoveSelection(1, false);
 				}
 				buttonReleased = true;

@@ -128,15 +128,15 @@ public class C_Menus: MonoBehaviour {
 			Core.IO.writeData("currentResHeight", currentRes.height.ToString());
 			Core.IO.writeData("toggleWindowed", "true");
 		} else {
-			Resolution rs = new Resolution();
+			Resolution rs = Screen.currentResolution;
 			string width = Core.IO.readData("currentResWidth");
 			string height = Core.IO.readData("currentResHeight");
 			if(width != string.Empty && height != string.Empty) {
 				rs.width = int.Parse(width);
 				rs.height = int.Parse(height);
-				Screen.SetResolution(rs.width, rs.height, true);
-				Core.IO.writeData("toggleWindowed", "false");
 			}
+			Screen.SetResolution(rs.width, rs.height, true);
+			Core.IO.writeData("toggleWindowed", "false");
 		}
 	}
 	

@@ -84,6 +84,18 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
+	public void Job04_CustomTrackWithoutAMusicFolderListsTheDrives() {
+		Directory.CreateDirectory(home);
+		Directory.SetCurrentDirectory(home);
+		StartGame();
+		Press(KeyCode.DownArrow);
+		Press(KeyCode.DownArrow);
+		Press(KeyCode.Return);
+		Step();
+		Assert.Equal("-  " + Directory.GetLogicalDrives()[0], Labels[1]);
+	}
+
+	[Fact]
 	public void Job05_HowToPlayAndCreditsScreensReturnToMenu() {
 		StartGame();
 		foreach (string item in new[] { "How To Play", "Credits" }) {
@@ -294,6 +306,7 @@ public class JobTests : GameTest
 		Press(KeyCode.Z);
 		Step(2);
 		Assert.False(boss);
+		Assert.Empty(Named("bossNode(Clone)"));
 		Assert.Equal(1300, score.getScore());
 		Assert.True(Core.Instance.Control.playerInstance.GetComponent<C_PlayerControl>().shield);
 		Assert.Equal("+30% current score", Named("bossTextWin(Clone)")[0].guiText.text);

@@ -56,7 +56,7 @@ public class RuleTests : GameTest
 		StartGame();
 		// (start, level): a constant level gives 2 x level in bin 0, so 50 x that as the bass height.
 		float[][] segments = { new[] { 0, 0f }, new[] { 0.3f, 0.3f }, new[] { 0.7f, 0.32f }, new[] { 1, 0.4f },
-			new[] { 1.3f, 0 }, new[] { 1.4f, 0.4f }, new[] { 1.5f, 0 }, new[] { 1.55f, 0.4f }, new[] { 1.9f, 0 } };
+			new[] { 1.3f, 0 }, new[] { 1.4f, 0.4f }, new[] { 1.45f, 0 }, new[] { 1.48f, 0.4f }, new[] { 1.9f, 0 } };
 		float[] data = new float[44100 * 2];
 		for (int i = 0; i < data.Length; i++) data[i] = segments.Last(s => s[0] <= i / 44100f)[1];
 		AudioSource source = Named("audioSystem")[0].audio;

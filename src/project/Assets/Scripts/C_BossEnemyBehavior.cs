@@ -83,6 +83,7 @@ public class C_BossEnemyBehavior : MonoBehaviour {
 		for (int i = 0; i < maxNodes; i++) {
 			layer = (GameObject)Core.Instance.Factory.Create("bossNode");
 			nodes[i] = layer;
+			layer.transform.parent = transform;
 			Vector3 position;
 
 			position.x = transform.position.x + Mathf.Cos(DEGTORAD*angleInc*i)*dist;
