@@ -149,7 +149,7 @@ public class C_Menus: MonoBehaviour {
 	
 	//Return the new yCenter for calculating line offsets in menu
 	private float GetListCenterYOffset() {
-		return ((float) (currentArray.Length * separation) * 0.5f);
+		return currentArray.Length * separation * 0.5f;
 	}
 	
 	//First run from initialize --> Set the current menu to be main
@@ -221,12 +221,12 @@ public class C_Menus: MonoBehaviour {
 		currentArray = mainMenu;
 		
 		//Determine the center of the screen
-		yCenter = (float) Screen.height * 0.5f;
+		yCenter = Screen.height * 0.5f;
 	}
 	
 	//Call this from Controller if Aspect ratio changes
 	public void updatePositioning(int height) {
-		yCenter = (float) height * 0.5f;
+		yCenter = height * 0.5f;
 	}
 	
 	void Update()

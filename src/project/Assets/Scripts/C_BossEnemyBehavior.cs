@@ -60,11 +60,11 @@ public class C_BossEnemyBehavior : MonoBehaviour {
 		blackLayer = Core.Instance.Factory.Create("bossLayer3");
 		blackLayer.transform.position = cam.WorldToViewportPoint(transform.position);
 		
-		GameObject layer = (GameObject)Core.Instance.Factory.Create("bossLayer1");
+		GameObject layer = Core.Instance.Factory.Create("bossLayer1");
 		layer.transform.position = transform.position;
 		layer.transform.parent = transform;
 		
-		layer = (GameObject)Core.Instance.Factory.Create("bossLayer2");
+		layer = Core.Instance.Factory.Create("bossLayer2");
 		layer.transform.position = transform.position;
 		layer.transform.parent = transform;
 		
@@ -72,16 +72,16 @@ public class C_BossEnemyBehavior : MonoBehaviour {
 		C_MoveGeneric move = (C_MoveGeneric)gameObject.GetComponent ("C_MoveGeneric");
 		angle = move.angle;
 		
-		text = (GameObject) Core.Instance.Factory.Create("bossLife");
+		text = Core.Instance.Factory.Create("bossLife");
 		
 		text.guiText.material.color = new Color(0, 1, 0, 1);
 		
 		nodes = new GameObject[maxNodes];
 		
-		angleInc = 360.0f / (float)maxNodes;
+		angleInc = 360.0f / maxNodes;
 		
 		for (int i = 0; i < maxNodes; i++) {
-			layer = (GameObject)Core.Instance.Factory.Create("bossNode");
+			layer = Core.Instance.Factory.Create("bossNode");
 			nodes[i] = layer;
 			layer.transform.parent = transform;
 			Vector3 position;
@@ -203,7 +203,7 @@ public class C_BossEnemyBehavior : MonoBehaviour {
 		timer3 += dt;
 		
 		if (timer2 > 0.03f) {
-			Color color = Color.Lerp(Color.red, Color.green, (float)hp/(float)maxHp);
+			Color color = Color.Lerp(Color.red, Color.green, (float)hp/maxHp);
 			color.a = Random.Range(0.3f, 1.0f);
 			text.guiText.material.color = color;
 			timer2 = 0;
@@ -242,7 +242,7 @@ public class C_BossEnemyBehavior : MonoBehaviour {
 
 					for (int k = 0; k < 3; k++) {
 
-						GameObject bullet = (GameObject)Core.Instance.Factory.Create("basicBullet", position);
+						GameObject bullet = Core.Instance.Factory.Create("basicBullet", position);
 						Vector2 screen = new Vector2(1.0f, 0.0f);
 						float angle = Mathf.Atan2(thisTransform.position.y-nodes[i].transform.position.y , thisTransform.position.x-nodes[i].transform.position.x)*Mathf.Rad2Deg;
 						
@@ -270,7 +270,7 @@ public class C_BossEnemyBehavior : MonoBehaviour {
 					position.y = thisTransform.position.y + math[i].y*dist;
 					position.z = math[i].z;
 
-					GameObject bullet = (GameObject)Core.Instance.Factory.Create("bossBullet", position);
+					GameObject bullet = Core.Instance.Factory.Create("bossBullet", position);
 					Vector2 screen = new Vector2(1.0f, 0.0f);
 					float angle = Mathf.Atan2(thisTransform.position.y-nodes[i].transform.position.y , thisTransform.position.x-nodes[i].transform.position.x)*Mathf.Rad2Deg;
 					

@@ -17,11 +17,11 @@ public class C_EnemyBehavior : MonoBehaviour {
 		
 		maxLoop = 8;
 		
-		GameObject layer1 = (GameObject)Core.Instance.Factory.Create("basicEnemyLayer");
+		GameObject layer1 = Core.Instance.Factory.Create("basicEnemyLayer");
 		layer1.transform.position = transform.position;
 		layer1.transform.parent = transform;
 		
-		layer1 = (GameObject)Core.Instance.Factory.Create("basicEnemyLayer");
+		layer1 = Core.Instance.Factory.Create("basicEnemyLayer");
 		layer1.transform.position = transform.position;
 		layer1.transform.parent = transform;
 		
@@ -62,7 +62,7 @@ public class C_EnemyBehavior : MonoBehaviour {
 				maxLoop++;
 			}
 			for (int i = 0; i < maxLoop; i++) {
-				GameObject obj = (GameObject)Core.Instance.Factory.Create(prefabBullet, thisTransform.position);
+				GameObject obj = Core.Instance.Factory.Create(prefabBullet, thisTransform.position);
 				float scale = 0.8f + (randomAngle/360.0f)*0.8f;
 				obj.transform.localScale = new Vector3(scale, scale, 1.0f);
 				

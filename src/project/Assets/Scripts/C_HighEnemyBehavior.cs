@@ -16,11 +16,11 @@ public class C_HighEnemyBehavior : MonoBehaviour {
 		cControl = Core.Instance.Control;
 		cMusicData = Core.Instance.MusicData;
 		
-		GameObject layer = (GameObject)Core.Instance.Factory.Create("highEnemyLayer");
+		GameObject layer = Core.Instance.Factory.Create("highEnemyLayer");
 		layer.transform.position = transform.position;
 		layer.transform.parent = transform;
 		
-		layer = (GameObject)Core.Instance.Factory.Create("highEnemyLayer2");
+		layer = Core.Instance.Factory.Create("highEnemyLayer2");
 		layer.transform.position = transform.position;
 		layer.transform.parent = transform;
 		
@@ -69,8 +69,8 @@ public class C_HighEnemyBehavior : MonoBehaviour {
 			}
 			
 			for (int i = 0; i < loop; i++) {
-				GameObject bullet = (GameObject)Core.Instance.Factory.Create(prefabBullet, thisTransform.position);
-				GameObject bullet2 = (GameObject)Core.Instance.Factory.Create(prefabBullet, thisTransform.position);
+				GameObject bullet = Core.Instance.Factory.Create(prefabBullet, thisTransform.position);
+				GameObject bullet2 = Core.Instance.Factory.Create(prefabBullet, thisTransform.position);
 	
 				float scale = 0.7f + Random.Range(0f, 0.6f);
 				Vector3 zoom = new Vector3(scale, scale, 1.0f);

@@ -23,11 +23,11 @@ public class C_MidEnemyBehavior : MonoBehaviour {
 		cControl = Core.Instance.Control;
 		cMusicData = Core.Instance.MusicData;
 		
-		GameObject layer = (GameObject)Core.Instance.Factory.Create("midEnemyLayer");
+		GameObject layer = Core.Instance.Factory.Create("midEnemyLayer");
 		layer.transform.position = transform.position;
 		layer.transform.parent = transform;
 		
-		layer = (GameObject)Core.Instance.Factory.Create("midEnemyLayer2");
+		layer = Core.Instance.Factory.Create("midEnemyLayer2");
 		layer.transform.position = transform.position;
 		layer.transform.parent = transform;
 		
@@ -83,7 +83,7 @@ public class C_MidEnemyBehavior : MonoBehaviour {
 			timer2 += dt;
 			
 			if (timer2 > 0.1f) {
-				GameObject bullet = (GameObject)Core.Instance.Factory.Create(prefabBullet, thisTransform.position);
+				GameObject bullet = Core.Instance.Factory.Create(prefabBullet, thisTransform.position);
 				
 				C_MoveGeneric moveComp = (C_MoveGeneric)bullet.GetComponent ("C_MoveGeneric");
 				moveComp.angle = angle + (index * heightToUse * 250f);
