@@ -62,7 +62,7 @@ public class C_Spawner : MonoBehaviour {
 				if(spawnCounter[i] >= spawnCap[i]) {
 					switch(i) {
 					case 0:
-						GameObject newEnemy = GenerateEnemy(Core.Instance.Factory.GetPrefab("basicEnemy"), 3f, 0.5f);
+						GenerateEnemy(Core.Instance.Factory.GetPrefab("basicEnemy"), 3f, 0.5f);
 						spawnCounter[i] = 0;
 						break;
 					case 1:
@@ -70,7 +70,7 @@ public class C_Spawner : MonoBehaviour {
 						spawnCounter[i] = 0;
 						break;
 					case 3:
-						GameObject highEnemy = GenerateEnemy(Core.Instance.Factory.GetPrefab("highEnemy"), 3.5f);
+						GenerateEnemy(Core.Instance.Factory.GetPrefab("highEnemy"), 3.5f);
 						spawnCounter[i] = 0;
 						break;
 					}
@@ -122,7 +122,6 @@ public class C_Spawner : MonoBehaviour {
 			angle = Random.Range(-30f, 30f);
 
 		//Use atan2 and convert to degrees, adjust angle based on offset
-		Vector2 offset = new Vector2(1, 0); //Represents the direction vector of the angle
 		float newAngle = Mathf.Atan2(-spawnPt.y, -spawnPt.x) * Mathf.Rad2Deg; //Value is in degrees
 		newAngle+=angle;
 

@@ -66,7 +66,6 @@ public class C_Explosion : MonoBehaviour
 
         collider.enabled = true;
         thisTransform.localScale = new Vector3(7.5f, 7.5f, 0);
-        float fadeSpeed = 0.6f;
         timer = 0;
 
         cam = Core.Instance.Cam;

@@ -104,8 +104,7 @@ public class C_BossEnemyBehavior : MonoBehaviour {
 
 		Core.Instance.Factory.Create("bossExplosion", thisTransform.position); 
 		
-		GameObject tempObj = Core.Instance.CamObj;
-		C_CameraShake shake = tempObj.GetComponent<C_CameraShake>();
+		C_CameraShake shake = Core.Instance.CamObj.GetComponent<C_CameraShake>();
 		
 		shake.shake = true;
 		
@@ -155,7 +154,7 @@ public class C_BossEnemyBehavior : MonoBehaviour {
 			
 			Core.Instance.Control.audio.PlayOneShot(failSound, 1.0f);
 			
-			GameObject textObj = Core.Instance.Factory.Create("bossTextFail", cam.WorldToViewportPoint(thisTransform.position));
+			Core.Instance.Factory.Create("bossTextFail", cam.WorldToViewportPoint(thisTransform.position));
 		}
 		
 		Object.Destroy(gameObject);
@@ -243,7 +242,6 @@ public class C_BossEnemyBehavior : MonoBehaviour {
 					for (int k = 0; k < 3; k++) {
 
 						GameObject bullet = Core.Instance.Factory.Create("basicBullet", position);
-						Vector2 screen = new Vector2(1.0f, 0.0f);
 						float angle = Mathf.Atan2(thisTransform.position.y-nodes[i].transform.position.y , thisTransform.position.x-nodes[i].transform.position.x)*Mathf.Rad2Deg;
 						
 						C_MoveGeneric moveComp = (C_MoveGeneric)bullet.GetComponent ("C_MoveGeneric");
@@ -263,15 +261,12 @@ public class C_BossEnemyBehavior : MonoBehaviour {
 				}
 				
 				for (int i = 0; i < maxNodes; i++) {		
-					float freqCubeDistort = cMusicData.spectrumHeight[0]*0.3f;
-
 					Vector3 position;
 					position.x = thisTransform.position.x + math[i].x*dist;
 					position.y = thisTransform.position.y + math[i].y*dist;
 					position.z = math[i].z;
 
 					GameObject bullet = Core.Instance.Factory.Create("bossBullet", position);
-					Vector2 screen = new Vector2(1.0f, 0.0f);
 					float angle = Mathf.Atan2(thisTransform.position.y-nodes[i].transform.position.y , thisTransform.position.x-nodes[i].transform.position.x)*Mathf.Rad2Deg;
 					
 					C_MoveGeneric moveComp = (C_MoveGeneric)bullet.GetComponent ("C_MoveGeneric");
