@@ -228,10 +228,10 @@ public class C_Control : MonoBehaviour {
 			Core.Instance.Factory = this;
 
 			// ADD PREFAB OBJECTS
-			UnityEngine.Object[] WallSpawnLevels = Resources.LoadAll("Prefabs");
-			for (int i = 0; i < WallSpawnLevels.Length; i++)
+			UnityEngine.Object[] prefabs = Resources.LoadAll("Prefabs");
+			for (int i = 0; i < prefabs.Length; i++)
 			{
-				hash.Add(WallSpawnLevels[i].name,WallSpawnLevels[i]);
+				hash.Add(prefabs[i].name,prefabs[i]);
 			}
 		}
 	}

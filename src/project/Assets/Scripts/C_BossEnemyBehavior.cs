@@ -189,10 +189,10 @@ public class C_BossEnemyBehavior : MonoBehaviour {
 		
 		pos.x -= 0.1f; pos.y += 0.16f; pos.z += 0.01f;
 		
-		string text_here = hp.ToString();
-		text.guiText.text = text_here;
+		string hpText = hp.ToString();
+		text.guiText.text = hpText;
 		
-		if (text_here.StartsWith("1")) {
+		if (hpText.StartsWith("1")) {
 			pos.x -= 0.14f;
 		}
 		

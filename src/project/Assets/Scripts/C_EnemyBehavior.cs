@@ -17,16 +17,16 @@ public class C_EnemyBehavior : MonoBehaviour {
 		
 		maxLoop = 8;
 		
-		GameObject layer1 = Core.Instance.Factory.Create("basicEnemyLayer");
-		layer1.transform.position = transform.position;
-		layer1.transform.parent = transform;
+		GameObject layer = Core.Instance.Factory.Create("basicEnemyLayer");
+		layer.transform.position = transform.position;
+		layer.transform.parent = transform;
 		
-		layer1 = Core.Instance.Factory.Create("basicEnemyLayer");
-		layer1.transform.position = transform.position;
-		layer1.transform.parent = transform;
+		layer = Core.Instance.Factory.Create("basicEnemyLayer");
+		layer.transform.position = transform.position;
+		layer.transform.parent = transform;
 		
 		// grab component
-		C_EnemyLayer component = layer1.GetComponent<C_EnemyLayer>();
+		C_EnemyLayer component = layer.GetComponent<C_EnemyLayer>();
 		component.rotation = -1;
 		
 		thisTransform = transform;
